@@ -89,7 +89,7 @@ namespace UnityEngine {
 			if (obj == null) return;
 			obj.destroyed = true;
 			var go = obj as GameObject;
-			if (go == null) {
+			if ((object)go == null) {
 				((Component)obj).gameObject.components.Remove((Component)obj);
 				return;
 			}
