@@ -105,8 +105,9 @@ public static class Game {
 	static bool Answer() {
 		if (Application.loadedLevelName == "start" || gameOver.activeSelf || Message() != null) return true;
 		if (ninja == null || Move.die) return false;
+		Move move = ninja.GetComponent<Move>();
 		float x = ninja.transform.position.x;
-		return tutorial ? ninja.GetComponent<Move>().speed == 0 : x > Move.x - 13 && x < Move.x - 3;
+		return tutorial ? move.enabled && move.speed == 0 : x > Move.x - 13 && x < Move.x - 3;
 	}
 
 	public static tk2dTextMesh Message() {
