@@ -49,6 +49,7 @@ public class GameTests {
 
 	static void GameOver(int score) {
 		PlayerPrefs.SetInt("sp", 1);
+		if (Game.gameOver != null) Game.Command("back");
 		Game.Command(Game.gameOver == null ? "play" : "replay");
 		for (int i = 0; i < score; i++) Game.Command(Answer());
 		Game.Run();
@@ -201,7 +202,7 @@ public class GameTests {
 
 	[Fact]
 	public void AHighScoreIsNamedAndShiftsTheLowerOnesDown() {
-		Board(("ann", 5), ("bob", 1));
+		Board(("ann", 5), ("bob", 1), ("c", 1), ("d", 1), ("e", 1));
 		GameOver(2);
 		Gameover over = Game.gameOver.GetComponent<Gameover>();
 		Assert.True(over.textInput.activeSelf);
@@ -210,21 +211,22 @@ public class GameTests {
 		Assert.NotEqual(Quaternion.identity, over.eye1.transform.rotation);
 		Game.Command("type cy");
 		Game.Command("inputText");
-		Assert.Equal(new[] { "ann", "cy", "bob" }, new[] { 0, 1, 2 }.Select(i => PlayerPrefs.GetString("user" + i)));
-		Assert.Equal(new[] { 5, 2, 1 }, new[] { 0, 1, 2 }.Select(i => PlayerPrefs.GetInt("highscore" + i)));
+		Assert.Equal(new[] { "ann", "cy", "bob", "c", "d" }, Enumerable.Range(0, 5).Select(i => PlayerPrefs.GetString("user" + i)));
+		Assert.Equal(new[] { 5, 2, 1, 1, 1 }, Enumerable.Range(0, 5).Select(i => PlayerPrefs.GetInt("highscore" + i)));
 		Assert.True(over.highScoreBoard.activeSelf);
 	}
 
 	[Fact]
-	public void AnEqualScoreDoesNotEnterAndFifthPlaceIsOverwrittenAsNoName() {
-		Board(("a", 3), ("b", 3), ("c", 3), ("d", 3), ("e", 1));
+	public void AnEqualScoreDoesNotEnterAndAnEmptyNameIsSavedAsNoName() {
+		Board(("a", 3), ("b", 3), ("c", 3), ("d", 1), ("e", 1));
 		GameOver(1);
 		Assert.False(Game.gameOver.GetComponent<Gameover>().textInput.activeSelf);
 		GameOver(2);
 		Game.Command("inputText");
-		Assert.Equal("NoName", PlayerPrefs.GetString("user4"));
-		Assert.Equal(2, PlayerPrefs.GetInt("highscore4"));
-		Assert.Equal("d", PlayerPrefs.GetString("user3"));
+		GameOver(2);
+		Game.Command("inputText");
+		Assert.Equal(new[] { "a", "b", "c", "NoName", "NoName" }, Enumerable.Range(0, 5).Select(i => PlayerPrefs.GetString("user" + i)));
+		Assert.Equal(new[] { 3, 3, 3, 2, 2 }, Enumerable.Range(0, 5).Select(i => PlayerPrefs.GetInt("highscore" + i)));
 	}
 
 	[Fact]
@@ -305,13 +307,18 @@ public class GameTests {
 		PlayTo(1);
 		GameObject gate = Gate();
 		Game.Finger(100);
-		var xs = new List<float>();
-		for (int i = 0; i < 40; i++) {
+		Darts dart = null;
+		for (int i = 0; i < 40 && dart == null; i++) {
 			Game.Frame();
-			Darts dart = Find<Darts>();
-			if (dart != null) xs.Add(dart.transform.position.x);
+			dart = Find<Darts>();
+		}
+		var xs = new List<float>();
+		for (int i = 0; i < 40 && dart != null; i++) {
+			xs.Add(dart.transform.position.x);
+			Game.Frame();
 		}
 		Assert.True(xs.Last() < xs.Max());
+		Game.Command("wait 0.5");
 		Assert.Null(Find<Darts>());
 		Assert.NotNull(Child(gate, "Box1"));
 		Assert.True(Child(gate, "line").activeSelf);
