@@ -112,7 +112,8 @@ public static class Game {
 
 	public static tk2dTextMesh Message() {
 		EmptyText shown = Engine.objects.Select(o => o.GetComponent<EmptyText>()).FirstOrDefault(e => e != null && e.gameObject.activeInHierarchy);
-		return shown == null || shown.GetComponent<tk2dTextMesh>().text == "" ? null : shown.GetComponent<tk2dTextMesh>();
+		tk2dTextMesh text = shown == null ? null : shown.GetComponent<tk2dTextMesh>();
+		return text == null || text.text == "" ? null : text;
 	}
 
 	public static string Show() {
@@ -139,7 +140,8 @@ public static class Game {
 					if (name != "") screen.Append("\n  " + (i + 1) + ". " + name + " " + board.Splayer[i].GetComponent<tk2dTextMesh>().text);
 				}
 			}
-			if (Message() != null) screen.Append("\nmessage: " + Message().text);
+			tk2dTextMesh message = Message();
+			if (message != null) screen.Append("\nmessage: " + message.text);
 		}
 		AndroidAdMobController ads = AndroidAdMobController.instance;
 		screen.Append("\nbanners: " + string.Join(" ", ads.banners.Keys) + ", interstitial: " + (ads.interstitialShown ? "shown" : ads.interstitialLoaded ? "loaded" : "none"));

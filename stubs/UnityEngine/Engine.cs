@@ -21,7 +21,7 @@ namespace UnityEngine {
 		public static void Step() {
 			Time.deltaTime = Time.smoothDeltaTime = Time.fixedDeltaTime = 0.02f * Time.timeScale;
 			Time.time += Time.deltaTime;
-			foreach (MonoBehaviour b in Live()) {
+			foreach (MonoBehaviour b in Live<MonoBehaviour>()) {
 				if (!b.started && Runs(b)) {
 					b.started = true;
 					Send(b, "Start", null);
@@ -50,19 +50,20 @@ namespace UnityEngine {
 			return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 		}
 
-		static List<MonoBehaviour> Live() {
-			var list = new List<MonoBehaviour>();
+		// The components of type T on objects active in the hierarchy, taken before any is called.
+		static List<T> Live<T>() where T : Component {
+			var list = new List<T>();
 			foreach (GameObject o in objects) {
 				if (!o.activeInHierarchy) continue;
 				foreach (Component c in o.components) {
-					if (c is MonoBehaviour) list.Add((MonoBehaviour)c);
+					if (c is T) list.Add((T)c);
 				}
 			}
 			return list;
 		}
 
 		static void Run(string message) {
-			foreach (MonoBehaviour b in Live()) {
+			foreach (MonoBehaviour b in Live<MonoBehaviour>()) {
 				if (b.started && Runs(b)) Send(b, message, null);
 			}
 		}
@@ -70,13 +71,7 @@ namespace UnityEngine {
 		// Two enabled boxes on active objects that overlap get OnTriggerEnter2D on both objects the
 		// first frame, OnTriggerExit2D when they part.
 		static void Triggers() {
-			var boxes = new List<BoxCollider2D>();
-			foreach (GameObject o in objects) {
-				if (!o.activeInHierarchy) continue;
-				foreach (Component c in o.components) {
-					if (c is BoxCollider2D && ((BoxCollider2D)c).enabled) boxes.Add((BoxCollider2D)c);
-				}
-			}
+			List<BoxCollider2D> boxes = Live<BoxCollider2D>().FindAll(b => b.enabled);
 			var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 			for (int i = 0; i < boxes.Count; i++) {
 				for (int j = i + 1; j < boxes.Count; j++) {
