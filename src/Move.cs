@@ -73,15 +73,13 @@ public class Move : MonoBehaviour {
 				if(Input.touchCount == 1 && canCut){
 					Touch touch = Input.GetTouch(0);
 					if(touch.phase == TouchPhase.Began){
-						// Screen height, not width, splits left from right, which assumes the game
-						// runs in landscape.
-						if(touch.position.x < Screen.height/2 && FollowNinja.status == 3 ){
+						if(touch.position.x < Screen.width/2 && FollowNinja.status == 3 ){
 							play();
 							followNinja.offSp();
 							canCut = false;
 							leftright = true;
 							touchscreen();
-						}else if( touch.position.x > Screen.height/2 && FollowNinja.status == 1 ){
+						}else if( touch.position.x > Screen.width/2 && FollowNinja.status == 1 ){
 							play();
 							canCut = false;
 							leftright = false;
@@ -104,7 +102,7 @@ public class Move : MonoBehaviour {
 				Touch touch = Input.GetTouch(0);
 				if(touch.phase == TouchPhase.Began){
 					canCut = false;
-					if(touch.position.x < Screen.height/2 ){
+					if(touch.position.x < Screen.width/2 ){
 						leftright = true;
 					}else{
 						leftright = false;

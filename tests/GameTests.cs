@@ -127,7 +127,8 @@ public class GameTests {
 	public void LeftTapDartsBreakAStatus3GateWithItsLine() {
 		PlayTo(3);
 		GameObject gate = Gate();
-		Game.Command("left");
+		Game.Finger(300);
+		Game.Run();
 		Assert.True(Child(gate, "Box1") == null && Child(gate, "Box2") == null);
 		Assert.False(Child(gate, "line").activeSelf);
 		Assert.False(Child(gate, "Jump").activeSelf);
@@ -188,7 +189,7 @@ public class GameTests {
 			Assert.Equal(status != 3, Game.Hint(5));
 			Assert.True(Camera.main.transform.GetChild(6).gameObject.activeSelf);
 			float x = Game.ninja.transform.position.x;
-			Game.Finger(status == 1 ? 100 : 700);
+			Game.Finger(status == 1 ? 300 : 700);
 			Game.Command("wait 0.5");
 			Assert.Equal(x, Game.ninja.transform.position.x);
 			Game.Command(Answer());
