@@ -148,8 +148,8 @@ public class FollowNinja : MonoBehaviour {
 			}
 		}else{
 			if(ninjaNull == false){
-				foreach(GameObject temp in current){
-					if(temp != null) Destroy(temp);
+				foreach(GameObject gate in current){
+					if(gate != null) Destroy(gate);
 				}
 				
 				// Assumes the camera has at least four children to hide.
@@ -175,15 +175,15 @@ public class FollowNinja : MonoBehaviour {
 			bgclip.enabled = false;
 			reload = true;
 
-			Vector3 text = transform.position;
-			text.z = 0;
-			Instantiate(textMesh,text,Quaternion.identity);
+			Vector3 textPos = transform.position;
+			textPos.z = 0;
+			Instantiate(textMesh,textPos,Quaternion.identity);
 			speed = 0;
 			Ninja.GetComponent<Move>().pause();
 			Ninja.GetComponent<Move>().enabled = false;
 
-			foreach(GameObject temp in current){
-				if(temp != null) temp.SetActive(false);
+			foreach(GameObject gate in current){
+				if(gate != null) gate.SetActive(false);
 			}
 			// Marks the tutorial done so later runs skip it.
 			PlayerPrefs.SetInt("sp",1);
@@ -196,10 +196,10 @@ public class FollowNinja : MonoBehaviour {
 	}
 	private void setStatus1(){
 		// The slot just filled is the one before end, wrapping 0 back to 4.
-		int help = end == 0? 4 : end - 1;
+		int filled = end == 0? 4 : end - 1;
 		
-		arrGoBehaviour[help] = current[help].GetComponent<GoBehaviour>();
-		arrStatus[help] = arrGoBehaviour[help].status;
+		arrGoBehaviour[filled] = current[filled].GetComponent<GoBehaviour>();
+		arrStatus[filled] = arrGoBehaviour[filled].status;
 	}
 	public void changeStatus(){
 		// Called per cleared gate; advances in step with spawning so start tracks the gate ahead.
@@ -217,13 +217,13 @@ public class FollowNinja : MonoBehaviour {
 		spR.SetActive(false);
 	}
 
-	public void setScore(int ex){
-		textScore.text = ex.ToString();
+	public void setScore(int newScore){
+		textScore.text = newScore.ToString();
 		// Sets "add" to 0 now and back to 1 after 0.25 s, so the score animation restarts on each
 		// point.
 		scoreAnim.SetInteger("add",0);
 		Invoke("defaultScore",0.25f);
-		scoreInt = ex;
+		scoreInt = newScore;
 	}
 
 	private void destroyBN(){

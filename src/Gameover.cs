@@ -97,8 +97,8 @@ public class Gameover : MonoBehaviour {
 		Invoke("setacti",0.3f);
 	}
 
-	public void setScore(int ex){
-		scoreInt = ex;
+	public void setScore(int newScore){
+		scoreInt = newScore;
 		score.GetComponent<tk2dTextMesh>().text = scoreInt.ToString();
 		
 		for(int i=0;i<5;i++){
