@@ -76,32 +76,32 @@ public class GoBehaviour : MonoBehaviour {
 				// Status 2 pairs: frames in the same half (0–4 or 5–9) or exactly 5 apart; always
 				// five candidates.
 				rd1 = Random.Range(0,10);
-				int[] sub = new int[5];
+				int[] candidates = new int[5];
 				int j =0;
 				for(int i=0;i<10;i++){
 					if(rd1 != i){
 						if(Mathf.Abs(i-rd1) == 5 || (rd1 <5 && i <5) || (rd1 >=5 && i>=5)){
-							sub[j]= i;
+							candidates[j]= i;
 							j++;
 						}
 					}
 				}
-				rd2 = sub[Random.Range(0,5)];
+				rd2 = candidates[Random.Range(0,5)];
 			}else if(status == 3){
 				// Status 3 pairs: frames in the opposite half but not 5 apart; always four
 				// candidates.
 				rd1 = Random.Range(0,10);
-				int[] sub = new int[4];
+				int[] candidates = new int[4];
 				int j =0;
 				for(int i=0;i<10;i++){
 					if(Mathf.Abs(i-rd1) != 5 ){
 						if((rd1 <5 && i >=5) || (rd1 >=5 && i<5)){
-							sub[j]= i;
+							candidates[j]= i;
 							j++;
 						}
 					}
 				}
-				rd2 = sub[Random.Range(0,4)];
+				rd2 = candidates[Random.Range(0,4)];
 			}
 		}
 

@@ -16,14 +16,14 @@ public class PlayButton : MonoBehaviour {
 		if(playButtonHit){
 			// Shrinks twelve triangle children; assumes triangle has at least twelve.
 			for(int i=0;i<12;i++){
-				GameObject temp = triangle.transform.GetChild(i).gameObject;
-				Vector3 help = temp.transform.localScale;
-				help.y -= Time.fixedDeltaTime;
-				if(help.y <= 0){
+				GameObject piece = triangle.transform.GetChild(i).gameObject;
+				Vector3 scale = piece.transform.localScale;
+				scale.y -= Time.fixedDeltaTime;
+				if(scale.y <= 0){
 					playButtonHit = false;
 					break;
 				}
-				temp.transform.localScale = help;
+				piece.transform.localScale = scale;
 			}
 		}
 	}
