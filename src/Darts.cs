@@ -22,9 +22,9 @@ public class Darts : MonoBehaviour {
         else
         {
             pos = new Vector3(Move.x, -Move.y, 0);
-            Quaternion temp = transform.rotation;
-            temp.z = 0;
-            transform.rotation = temp;
+            Quaternion rotation = transform.rotation;
+            rotation.z = 0;
+            transform.rotation = rotation;
             pos -= transform.position;
         }
 	}
@@ -45,14 +45,14 @@ public class Darts : MonoBehaviour {
             {
                 speed = 0;
                 angleRotate = 0;
-                GameObject particle2 = Instantiate(particle, other.gameObject.transform.position, new Quaternion()) as GameObject;
+                GameObject newParticle = Instantiate(particle, other.gameObject.transform.position, new Quaternion()) as GameObject;
                 // Spawns at the box's parent, so the box needs a parent.
-                GameObject destroy2 = Instantiate(destroyLine, other.gameObject.transform.parent.position, new Quaternion()) as GameObject;
+                GameObject newDestroyLine = Instantiate(destroyLine, other.gameObject.transform.parent.position, new Quaternion()) as GameObject;
                 Destroy(other.gameObject);
                 // Spawned effects outlive the dart: 0.2 s versus 1 s.
                 Destroy(gameObject, 0.2f);
-                Destroy(particle2, 1);
-                Destroy(destroy2, 1);
+                Destroy(newParticle, 1);
+                Destroy(newDestroyLine, 1);
             }
             else
             {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Move : MonoBehaviour {
 
-	private float x1;
+	private float gateX;
 
 	private bool canCut;
 
@@ -27,7 +27,7 @@ public class Move : MonoBehaviour {
 
 	private int score;
 	private int status = 1;
-	private bool leftright = true;
+	private bool leftTap = true;
 	private bool sp;
 
 	public AudioClip alarm;
@@ -77,12 +77,12 @@ public class Move : MonoBehaviour {
 							play();
 							followNinja.offSp();
 							canCut = false;
-							leftright = true;
+							leftTap = true;
 							touchscreen();
 						}else if( touch.position.x > Screen.width/2 && FollowNinja.status == 1 ){
 							play();
 							canCut = false;
-							leftright = false;
+							leftTap = false;
 							touchscreen();
 							followNinja.offSp();
 						}
@@ -103,9 +103,9 @@ public class Move : MonoBehaviour {
 				if(touch.phase == TouchPhase.Began){
 					canCut = false;
 					if(touch.position.x < Screen.width/2 ){
-						leftright = true;
+						leftTap = true;
 					}else{
-						leftright = false;
+						leftTap = false;
 					}
 
 					// Delay scales with time scale, so the wait lengthens as speed rises.
@@ -137,7 +137,7 @@ public class Move : MonoBehaviour {
 				Invoke("CreateColliderGo",0.4f);
 				gameObject.transform.tag = "hideNinja";
 			}
-		}else if( leftright){
+		}else if( leftTap){
 			anim.SetInteger("status",4);
 					playAudioJump();
 			Invoke("shootToRun",0.7f);
@@ -182,9 +182,9 @@ public class Move : MonoBehaviour {
 		}else if(other.tag == "Go"){
 			// Only an untagged ninja dies; a correct gesture set "hideNinja" first.
 			if(gameObject.tag == "Ninja"){
-				Vector3 temp = transform.position;
-				temp.y = ninjaSp.transform.position.y;
-				transform.position = temp;
+				Vector3 pos = transform.position;
+				pos.y = ninjaSp.transform.position.y;
+				transform.position = pos;
 				speed = 0;
 				electric.SetActive(false);
 				ninjaRenderer.color = new Color(1,1,1,1);
@@ -209,13 +209,13 @@ public class Move : MonoBehaviour {
 
 
 	private void CreateColliderGo(){
-		Vector3 temppos = new Vector3(x1,0,0);
-		Instantiate(colliderGo,temppos,Quaternion.identity);
+		Vector3 pos = new Vector3(gateX,0,0);
+		Instantiate(colliderGo,pos,Quaternion.identity);
 		// Second collider gets a non-normalised quaternion meant as a half turn about z.
-		Instantiate(colliderGo,temppos,new Quaternion(0,0,180,0));
+		Instantiate(colliderGo,pos,new Quaternion(0,0,180,0));
 	}
 	private void CreateThunder(){
-		Vector3 pos = new Vector3(x1,0,0);
+		Vector3 pos = new Vector3(gateX,0,0);
 		GameObject atThunder = Instantiate(thunder) as GameObject;
 		atThunder.transform.position = pos;
 		
@@ -228,9 +228,9 @@ public class Move : MonoBehaviour {
 	}
 
 	private void CreateDarts(){
-		Vector3 temppos = this.transform.position + new Vector3(0,10,0);
-		Instantiate(phitieu,temppos,Quaternion.identity);
-		Instantiate(phitieu,temppos,new Quaternion(0,0,180,0));
+		Vector3 pos = this.transform.position + new Vector3(0,10,0);
+		Instantiate(phitieu,pos,Quaternion.identity);
+		Instantiate(phitieu,pos,new Quaternion(0,0,180,0));
 	}
 	public void pause(){
 		smoke.particleSystem.enableEmission = false;
@@ -261,7 +261,7 @@ public class Move : MonoBehaviour {
 	/// </summary>
 	private void setStatus(int stt){
 		status = stt;
-		x1 = Move.x;
+		gateX = Move.x;
 	}
 
 	private void playAudioJump(){
