@@ -36,8 +36,8 @@ public class FollowNinja : MonoBehaviour {
 	/// all three must keep six entries.
 	/// </summary>
 	float[] red = new float[]{59,255,255,255,255,112};
-	float[] blue = new float[]{225,174,122,049,101,104};
-	float[] green = new float[]{94,77,74,59,158,255};
+	float[] green = new float[]{225,174,122,049,101,104};
+	float[] blue = new float[]{94,77,74,59,158,255};
 	
 	public AudioSource bgclip;
 
@@ -60,9 +60,7 @@ public class FollowNinja : MonoBehaviour {
 
 		int rd = Random.Range(0,6);
 
-		// Channels go in as red, blue, green in that order, so the green array feeds Color's blue
-		// slot.
-		Camera.main.backgroundColor = new Color(red[rd]/255 , blue[rd]/255 , green[rd]/255);
+		Camera.main.backgroundColor = new Color(red[rd]/255 , green[rd]/255 , blue[rd]/255);
 
 		// Tutorial run only: "sp" is absent until the tutorial finishes or a game over saves it.
 		if(isSp){
